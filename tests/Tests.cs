@@ -41,19 +41,20 @@ public class Tests
 		Level level = new Level (5);
 		Car car = level.car;
 		Rigidbody rb = car.GetComponent<Rigidbody> ();
-		Assert.Contains ("bomb 7,", level.Play ("30:2.4"));
-		Assert.True (car.anim.enabled);
 		Assert.Contains ("bomb 9,", level.Play ("61:0.1"));
 		Assert.False (car.anim.enabled);
-		level.Play ("30:8.9");
+		Assert.Contains ("bomb 7,", level.Play ("30:2.4"));
+		Assert.True (car.anim.enabled);
+		level.Play ("61:0.1", "30:8.9");
 		Assert.True (car.GetComponent<RCC_CarControllerV3> ().enabled);
 		level.Play ("30:0.2");
 		Assert.False (car.GetComponent<RCC_CarControllerV3> ().enabled);
-		Assert.True (rb.mass == 30f && rb.velocity.y > 6f);
+		Assert.True (rb.velocity.y > 6f);
 		Transform fire = Assert.Single (Object.FindObjectsOfType<Transform> (), t => t.parent == car.transform);
 		Assert.Equal (car.transform.position.y + 0.8f, fire.position.y);
-		Assert.EndsWith ("failed True", level.Play ("30:1.6"));
-		level.Play ("30:3.4");
+		Assert.EndsWith ("failed True", level.Play ("30:4.7"));
+		Assert.Equal (30f, rb.mass);
+		level.Play ("30:0.3");
 		Assert.Equal (1500f, rb.mass);
 	}
 
