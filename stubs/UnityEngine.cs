@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine, only what the scripts call. Engine: Awake, then Start, on every script, then
-// frames of Update, each followed by the coroutines and Invokes due. No rotation, rendering or collision: triggers and collisions come by SendMessage.
+// Stand-in for the Unity engine: only what the scripts call; no rotation. Engine runs Awake, then Start, on every
+// script, then frames of Update, each followed by the coroutines and Invokes due. Contacts come by SendMessage.
 using System;
 using System.Collections;
 using System.Collections.Generic;
