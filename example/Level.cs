@@ -100,8 +100,8 @@ public class Level
 				car.gameObject.SendMessage ("OnTriggerEnter", inside);
 			}
 		}
-		return $"nitro {game.nitroButton.activeSelf}, gas {car.gasButton.GetComponent<RCC_UIController> ().pressing}, bar "
-			+ $"{car.speedBar.fillAmount}, bomb {car.bombText.text}, complete {game.levelCompletePanel.activeSelf}, failed {game.levelFailPanel.activeSelf}";
+		return $"nitro {game.nitroButton.activeSelf}, gas {car.gasButton.GetComponent<RCC_UIController> ().pressing}, "
+			+ $"bar {car.speedBar.fillAmount}, bomb {car.bombText.text}, complete {game.levelCompletePanel.activeSelf}, failed {game.levelFailPanel.activeSelf}";
 	}
 
 	static void Main (string[] args)
