@@ -83,7 +83,7 @@ public class Level
 					{
 						car.gameObject.SendMessage ("OnTriggerStay", inside);
 					}
-					Engine.Run (Time.deltaTime);
+					Engine.Run ();
 				}
 			}
 			else if (step == "brake")

@@ -199,10 +199,11 @@ public class Car : MonoBehaviour {
 			}
 		}
 
-        if (other.gameObject.CompareTag ("Hurdle") && autoSpeed == true)
+        if (other.gameObject.CompareTag ("Hurdle") && autoSpeed == true && !isLevelFailed)
         {
             print ("Failed.");
 			StartCoroutine (LevelFailed ());
+			isLevelFailed = true;
         }
 		// Water is checked on both trigger and collision; isLevelFailed keeps it to one failure.
 		if (other.gameObject.CompareTag ("Water") && !isLevelFailed)
@@ -221,10 +222,11 @@ public class Car : MonoBehaviour {
 			// Not reset on leaving the ground, so time from separate contacts adds up to the
 			// 3-second limit.
 			timeOffset += Time.deltaTime;
-			if (timeOffset > 3f)
+			if (timeOffset > 3f && !isLevelFailed)
 			{
 				print ("WRECK");
 				StartCoroutine (LevelFailed ());
+				isLevelFailed = true;
 				timeOffset = 0f;
 			}
 		}

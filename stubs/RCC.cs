@@ -1,4 +1,4 @@
-// Stand-in for the car-controller asset: only the fields that the scripts use; its driving physics is not rebuilt.
+// Stand-in for the car-controller asset: only the fields that the scripts use.
 using UnityEngine;
 
 public class RCC_CarControllerV3 : MonoBehaviour

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: only what the scripts call; no rotation. Engine runs Awake, then Start, on every
-// script, then frames of Update, each followed by the coroutines and Invokes due. Contacts come by SendMessage.
+// Stand-in for the Unity engine: only what the scripts call. Engine runs Awake and Start on every script, then a
+// frame of Update and the coroutines due.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -134,7 +134,7 @@ namespace UnityEngine
 
 		public void AddForce (Vector3 force)
 		{
-			velocity = velocity + force * (Time.deltaTime / mass);
+			velocity += force * (Time.deltaTime / mass);
 		}
 	}
 
@@ -184,25 +184,22 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Run (float seconds)
+		public static void Run ()
 		{
-			for (int frame = 0; frame < Math.Round (seconds / Time.deltaTime); frame++)
+			now += Time.deltaTime;
+			foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour> ())
 			{
-				now += Time.deltaTime;
-				foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour> ())
+				if (script.enabled)
 				{
-					if (script.enabled)
-					{
-						Call (script, "Update");
-					}
+					Call (script, "Update");
 				}
-				foreach (var wait in waits.ToArray ())
+			}
+			foreach (var wait in waits.ToArray ())
+			{
+				if (wait.due <= now)
 				{
-					if (wait.due <= now)
-					{
-						waits.Remove (wait);
-						Resume (wait.routine);
-					}
+					waits.Remove (wait);
+					Resume (wait.routine);
 				}
 			}
 		}

@@ -77,7 +77,10 @@ public class Tests
 	[Fact]
 	public void HurdleFailsOnlyAutoSpeed ()
 	{
-		Assert.EndsWith ("failed True", new Level (4).Play ("Hurdle", "80:1.6"));
+		Level level = new Level (4);
+		Assert.EndsWith ("failed True", level.Play ("Hurdle", "80:1.6"));
+		level.game.levelFailPanel.SetActive (false);
+		Assert.EndsWith ("failed False", level.Play ("Hurdle", "Water", "80:1.6"));
 		Assert.EndsWith ("failed False", new Level (3).Play ("Hurdle", "80:1.6"));
 	}
 
@@ -91,10 +94,8 @@ public class Tests
 		GameObject water = new GameObject ("water") { tag = "Water" };
 		level.car.gameObject.SendMessage ("OnCollisionEnter", new Collision { gameObject = water });
 		Assert.EndsWith ("failed True", level.Play ("80:1.6"));
-		AudioSource audio = level.car.GetComponent<AudioSource> ();
-		audio.enabled = true;
-		level.Play ("Water", "80:0.1");
-		Assert.True (audio.enabled);
+		level.game.levelFailPanel.SetActive (false);
+		Assert.EndsWith ("failed False", level.Play ("Water", "80:1.6"));
 	}
 
 	[Fact]
@@ -103,6 +104,8 @@ public class Tests
 		Level level = new Level (4);
 		Assert.EndsWith ("failed False", level.Play ("Ground", "60:2.9", "Road", "60:2"));
 		Assert.EndsWith ("failed True", level.Play ("Ground", "60:0.2", "Road", "60:1.6"));
+		level.game.levelFailPanel.SetActive (false);
+		Assert.EndsWith ("failed False", level.Play ("Ground", "60:4.6"));
 		Assert.EndsWith ("failed False", new Level (3).Play ("Ground", "80:5"));
 	}
 
