@@ -19,7 +19,6 @@ public class Car : MonoBehaviour {
 	public float speedThresholdOffset = 0f;
 	public Text bombText;
 	public bool isLevelFailed = false;
-	float t;
 
 	public GameObject redEffect;
 	public Animator anim;
@@ -125,8 +124,7 @@ public class Car : MonoBehaviour {
             if (inputs.KMH < speedThreshold && isLevelFailed == false && GameController.gc.isStart)
             {
                 speedThresholdOffset += Time.deltaTime;
-                t = 9f - speedThresholdOffset;
-                bombText.text = t.ToString ("F0");
+                bombText.text = (9f - speedThresholdOffset).ToString ("F0");
 				anim.enabled = true;
                 if (speedThresholdOffset >= 9f && !isLevelComplete)
                 {
@@ -136,8 +134,7 @@ public class Car : MonoBehaviour {
                     DestroyCar ();
 					Vector3 pos = transform.position;
 					pos.y += 0.8f;
-					GameObject fire_ = Instantiate (fire, pos, transform.rotation);
-					fire_.transform.SetParent (transform);
+					Instantiate (fire, pos, transform.rotation).transform.SetParent (transform);
 					StartCoroutine (LevelFailed ());
 					isLevelFailed = true;
                 }
@@ -146,8 +143,7 @@ public class Car : MonoBehaviour {
             {
 				anim.enabled = false;
                 speedThresholdOffset = 0f;
-                t = 9f;
-                bombText.text = t.ToString ("F0");
+                bombText.text = "9";
             }
         }
 
