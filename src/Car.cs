@@ -25,7 +25,7 @@ public class Car : MonoBehaviour {
 	public bool isLevelComplete = false;
 	RCC_DashboardInputs inputs;
 
-	RCC_DashboardInputs i;
+	RCC_DashboardInputs dashboardInputs;
 	public RCC_UIDashboardDisplay rccUiDashboard;
 
 	public bool isLevel6 = false;
@@ -44,7 +44,7 @@ public class Car : MonoBehaviour {
 
 	void Start ()
 	{
-		i = rccUiDashboard.GetComponent<RCC_DashboardInputs> ();
+		dashboardInputs = rccUiDashboard.GetComponent<RCC_DashboardInputs> ();
 
         if (GameController.gc.levels[3].activeSelf)
         {
@@ -73,14 +73,14 @@ public class Car : MonoBehaviour {
 	/// </summary>
 	void Update ()
 	{
-        if (i.KMH > 110f)
+        if (dashboardInputs.KMH > 110f)
         {
 			if (!GameController.gc.nitroButton.activeSelf)
 			{
 				GameController.gc.nitroButton.SetActive (true);
 			}
 		}
-        else if (i.KMH <= 110f)
+        else if (dashboardInputs.KMH <= 110f)
         {
 			if (GameController.gc.nitroButton.activeSelf)
 			{
