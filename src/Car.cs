@@ -252,10 +252,10 @@ public class Car : MonoBehaviour {
 	/// </summary>
 	IEnumerator LevelFailed ()
 	{
-		AudioSource[] ass = FindObjectsOfType<AudioSource> ();
-		for (int a = 0; a < ass.Length; a++)
+		AudioSource[] sources = FindObjectsOfType<AudioSource> ();
+		for (int a = 0; a < sources.Length; a++)
 		{
-			ass[a].enabled = false;
+			sources[a].enabled = false;
 		}
 		yield return new WaitForSeconds (1.5f);
 		GameController.gc.OnLevelFail ();
