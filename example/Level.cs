@@ -15,7 +15,7 @@ public class Level
 		Engine.Clear ();
 		game = new GameObject ("game").AddComponent<GameController> ();
 		game.levels = new GameObject[6];
-		for (int n = 0; n < 6; n++)
+		for (int n = 0; n < game.levels.Length; n++)
 		{
 			game.levels[n] = new GameObject ("level " + (n + 1));
 			game.levels[n].SetActive (n == number - 1);
